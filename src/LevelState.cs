@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Whether play continues or the round is lost.
+/// </summary>
+public enum LevelState { Normal, Lost }
