@@ -137,7 +137,7 @@ public static class Program
         ship.body.angularDrag = 2;
         BuoyancyObject buoyancy = ship.gameObject.AddComponent<BuoyancyObject>();
         buoyancy.body = ship.body;
-        buoyancy.bounds = new Bounds(Vector3.zero, new Vector3(2, 2, 2));
+        buoyancy.bounds = new Bounds(new Vector3(0, 0.5f, 0), new Vector3(2, 2, 2));
         buoyancy.resoulition = 2;
         ship.rudder = new GameObject("Rudder").transform;
         ship.rudder.SetParent(ship.transform, false);
