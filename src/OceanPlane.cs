@@ -38,7 +38,7 @@ public class OceanPlane : MonoBehaviour
         // never does.
         if (plane.Raycast(new Ray(transform.position, transform.forward), out float distance))
         {
-            targetPos = transform.forward * distance;
+            targetPos = transform.position + transform.forward * distance;
         }
         else
         {
@@ -74,14 +74,17 @@ public class OceanPlane : MonoBehaviour
     void Update()
     {
         ResetPosition();
-        // Rebuilds the whole mesh every frame to follow the scrolling noise; a new Mesh is
-        // allocated each time.
+        // Rebuilds the whole mesh every frame to follow the scrolling noise, reusing one Mesh.
         BuildMesh();
     }
 
     void BuildMesh()
     {
-        mesh = new Mesh();
+        if (mesh == null)
+        {
+            mesh = new Mesh();
+        }
+        mesh.Clear();
 
         List<Vector3> verts = new List<Vector3>();
         List<int> tris = new List<int>();

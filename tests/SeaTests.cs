@@ -93,6 +93,14 @@ public class SeaTests
         {
             Assert.Equal(OceanManager.instance.GetHeight(plane.transform.TransformPoint(new Vector3(vertex.x, 0, vertex.z))), vertex.y);
         }
+        Play.Run(1);
+        Assert.Same(mesh, plane.filter.mesh);
+
+        // Looking down from off the origin, the plane centres on where its forward ray meets the water.
+        plane.transform.position = new Vector3(10, 5, -6);
+        plane.transform.rotation = Quaternion.Euler(90, 0, 0);
+        Play.Run(1);
+        Assert.Equal(new Vector3(10, 0, -6), plane.transform.position);
     }
 
     [Fact]

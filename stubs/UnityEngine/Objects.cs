@@ -310,6 +310,12 @@ namespace UnityEngine
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
         public void SetTriangles(List<int> triangles, int submesh) => this.triangles = triangles.ToArray();
 
+        public void Clear()
+        {
+            vertices = new Vector3[0];
+            triangles = new int[0];
+        }
+
         /// <summary>
         /// Normals only serve rendering, which the stand-in leaves out.
         /// </summary>
