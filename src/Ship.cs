@@ -44,7 +44,7 @@ public class Ship : MonoBehaviour
     {
         if (LevelManager.instance.curState != LevelState.Lost)
         {
-            float boost = Input.GetAxisRaw("Vertical") * boostSpeed; ;
+            float boost = Input.GetAxisRaw("Vertical") * boostSpeed;
             Vector3 forwardForce = transform.forward * (speed + boost);
             body.AddForce(forwardForce);
 
