@@ -51,9 +51,9 @@ public class BoulderSpawner : MonoBehaviour
         return new Vector3(v.x, yValue, v.y);
     }
 
-    float GetLandingTime(float upForce)
+    float GetLandingTime(float upSpeed)
     {
-        return -2 * upForce / Physics.gravity.y;
+        return -2 * upSpeed / Physics.gravity.y;
     }
 
     void ThrowBoulder()
